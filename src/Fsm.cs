@@ -233,6 +233,10 @@ public class FsmTrans
         Operation = _kOperation;
     }
 
+    public FsmTrans(FsmState _kThisState,FsmState _kNextState) : this(_kThisState, _kNextState, null)
+    {
+    }
+
     public virtual void OnOperation()
     {
         if (null!=Operation)
