@@ -1,6 +1,41 @@
-class Program
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game in SCENE ("Menu" when none is given) and reads commands from standard input,
+/// one a line, until the input ends or the game quits.
+/// </summary>
+static class Program
 {
-    static void Main()
+    static int Main(string[] _sArgs)
     {
+        string sScene = "Menu";
+        bool bAutoPlay = false;
+        foreach (string sArg in _sArgs)
+        {
+            if ("--autoplay" == sArg)
+            {
+                bAutoPlay = true;
+            }
+            else
+            {
+                sScene = sArg;
+            }
+        }
+        Host kHost = new Host(Console.Out);
+        kHost.Start(sScene, bAutoPlay);
+        string sLine;
+        while (!Engine.Quitting && null != (sLine = Console.ReadLine()))
+        {
+            try
+            {
+                kHost.Execute(sLine);
+            }
+            catch (FormatException e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+        return 0;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.PlayerPrefs: ints, floats and strings kept in a file, so saved values
 // carry over from one run to the next as on a device. A key read as another type than it was saved
-// with gives the default. The file is PlayerPrefs.Path, by default in the user's local data folder.
+// with gives the default. The file is PlayerPrefs.Path, by default in the user's local data folder;
+// as on a device, it is written on Save and when the program ends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,6 +12,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> s_kValues;
+        static bool s_bDirty;
         static string s_sPath = System.IO.Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "BallBall", "PlayerPrefs.txt");
@@ -19,7 +21,7 @@ namespace UnityEngine
         public static string Path
         {
             get { return s_sPath; }
-            set { s_sPath = value; s_kValues = null; }
+            set { Save(); s_sPath = value; s_kValues = null; }
         }
 
         static Dictionary<string, object> Values
@@ -29,6 +31,8 @@ namespace UnityEngine
                 if (null == s_kValues)
                 {
                     s_kValues = new Dictionary<string, object>();
+                    AppDomain.CurrentDomain.ProcessExit -= OnExit;
+                    AppDomain.CurrentDomain.ProcessExit += OnExit;
                     if (File.Exists(s_sPath))
                     {
                         foreach (string sLine in File.ReadAllLines(s_sPath))
@@ -58,8 +62,23 @@ namespace UnityEngine
         static void Set(string _sKey, object _kValue)
         {
             Values[_sKey] = _kValue;
+            s_bDirty = true;
+        }
+
+        static void OnExit(object _kSender, EventArgs _kArgs)
+        {
+            Save();
+        }
+
+        public static void Save()
+        {
+            if (!s_bDirty)
+            {
+                return;
+            }
+            s_bDirty = false;
             List<string> lLines = new List<string>();
-            foreach (KeyValuePair<string, object> kPair in Values)
+            foreach (KeyValuePair<string, object> kPair in s_kValues)
             {
                 string sType = kPair.Value is int ? "int" : (kPair.Value is float ? "float" : "string");
                 string sValue = Convert.ToString(kPair.Value, CultureInfo.InvariantCulture);
