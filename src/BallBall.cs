@@ -1689,7 +1689,7 @@ public class BallBall : MonoBehaviour
 				
 				ElementCtrl kElement = m_kAllElement[x1, z1];
 				if (_bIsTest && x1 == _x && z1 == _z) {
-					kElement = m_kAllElement[x1, z1];
+					kElement = m_kAllElement[x1, 0];
 				}
 				if (null != kElement)
 				{
