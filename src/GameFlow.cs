@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Owns the screen state machine (title, main menu, main game), the back-to-quit check, and heart
-/// ticking.
+/// Owns the screen state machine (title, main menu, main game), the back-to-quit check, and
+/// creates HeartCtrl.
 /// </summary>
 public class GameFlow : MonoBehaviour {
 
@@ -108,8 +108,8 @@ public class GameFlow : MonoBehaviour {
         SingletonObject<SocialCtrl>.GetInst().SignIn();
 
         QuitApplication();
-        // HeartCtrl has its own Update and relies on this call to run its refill timer.
-        SingletonObject<HeartCtrl>.GetInst().Update();
+        // Creates HeartCtrl; as a GameModule its refill timer runs in GameSystem.UpdateAll.
+        SingletonObject<HeartCtrl>.GetInst();
         if (null != m_kFsmManager)
         {
             m_kFsmManager.OnExecute();

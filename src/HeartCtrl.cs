@@ -21,6 +21,7 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
     public HeartCtrl()
     {
         m_iHeartCount = PlayerPrefs.GetInt("HeartCount", MaxHeartCount);
+        m_iRmbHeartCount = PlayerPrefs.GetInt("RmbHeartCount", 0);
 
         string str = PlayerPrefs.GetString("TimeString", "Empty");
         if(str == "Empty")
@@ -85,10 +86,10 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
         }
         else
         {
-            // Turns seconds into two parts split at 100, not 60, so 90.5 seconds shows as 00:90.
-            int iTime = (int)(m_fLeftHeartTime * 100f);
-            int min = iTime / 100;
-            int sec = iTime % 100;
+            // Minutes and seconds, so 90.5 seconds shows as 01:30.
+            int iTime = (int)m_fLeftHeartTime;
+            int min = iTime / 60;
+            int sec = iTime % 60;
 
             TimeLabelText = string.Format("{0:D2}:{1:D2}", min, sec);
         }
@@ -98,9 +99,8 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
 
     public bool UseHeart()
     {
-        // Paid hearts are used first, but only when there are more than 10; exactly 10 falls
-        // through to free hearts.
-        if (m_iRmbHeartCount > 10)
+        // Paid hearts are used first whenever there are 10 or more.
+        if (m_iRmbHeartCount >= 10)
         {
             m_iRmbHeartCount -= 10;
             PlayerPrefs.SetInt("RmbHeartCount", m_iRmbHeartCount);
@@ -136,10 +136,8 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
             }
             else
             {
-                m_iHeartCount = MaxHeartCount;
-                // m_iHeartCount is already MaxHeartCount here, so the subtracted term is zero and
-                // the whole count goes to paid hearts.
                 iReduce = _iCount - (MaxHeartCount - m_iHeartCount) / 10 * 10;
+                m_iHeartCount = MaxHeartCount;
             }
 
             PlayerPrefs.SetInt("HeartCount", m_iHeartCount);
@@ -150,9 +148,7 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
         }
 
         m_iRmbHeartCount += iReduce;
-        // Saved with SetFloat while UseHeart saves with SetInt, and this class never loads the
-        // key.
-        PlayerPrefs.SetFloat("RmbHeartCount", m_iRmbHeartCount);
+        PlayerPrefs.SetInt("RmbHeartCount", m_iRmbHeartCount);
 
         return true;
     }
