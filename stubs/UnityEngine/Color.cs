@@ -11,7 +11,6 @@ namespace UnityEngine
         public Color(float _r, float _g, float _b) : this(_r, _g, _b, 1f) { }
 
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }

@@ -20,7 +20,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
 
         public Transform transform
         {
@@ -76,7 +75,6 @@ namespace UnityEngine
                 {
                     fBest = fDistance;
                     _kHit.collider = kCollider;
-                    _kHit.distance = fDistance;
                 }
             }
             return null != _kHit.collider;

@@ -30,8 +30,6 @@ namespace UnityEngine
             return m.MultiplyPoint3x4(v);
         }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
         static Quaternion Axis(float _fDegrees, float _x, float _y, float _z)
         {
             double dHalf = _fDegrees * Math.PI / 360.0;

@@ -122,12 +122,6 @@ namespace UnityEngine
         {
             m_kColors[_sName] = _kColor;
         }
-
-        public Color GetColor(string _sName)
-        {
-            Color kColor;
-            return m_kColors.TryGetValue(_sName, out kColor) ? kColor : Color.clear;
-        }
     }
 
     public class Renderer : Component
@@ -147,11 +141,6 @@ namespace UnityEngine
                     sharedMaterial = m_kMaterial;
                 }
                 return m_kMaterial;
-            }
-            set
-            {
-                m_kMaterial = value;
-                sharedMaterial = value;
             }
         }
     }
