@@ -60,6 +60,35 @@ public class BoardTests
         Assert.False(OnBoard(kPlay, kFirst));
     }
 
+    [Fact]
+    public void AWildcardLineGivesGoldForEachWildcard()
+    {
+        Play kPlay = Ready();
+        kPlay.Arrange(new[] { 6, 6, -1, -1, -1, -1 }, new[] { 0, 1, 6, 0, 1, 0 });
+        int iScore = kPlay.Score, iGold = SingletonObject<GoldCtrl>.GetInst().GetGoldCount();
+        kPlay.Do("click 250 30");
+        NextPick(kPlay);
+        Assert.Equal(iScore + 100, kPlay.Score);
+        Assert.Equal(iGold + 3, SingletonObject<GoldCtrl>.GetInst().GetGoldCount());
+    }
+
+    /// A clear that lets tiles move up into a new line is a combo: the round's score doubles.
+    [Fact]
+    public void AChainedClearDoublesTheRoundScore()
+    {
+        Play kPlay = Ready();
+        kPlay.Arrange(new[] { 2, 2, -1, 3, 4, 5 }, new[] { 0, 1, 2, 0, 1, 0 });
+        for (int z = 9; z < 12; ++z)
+        {
+            kPlay.Board[0, z] = Play.Place(0, z, 1);
+        }
+        int iScore = kPlay.Score;
+        kPlay.Do("click 250 30");
+        NextPick(kPlay);
+        Assert.Equal(iScore + 400, kPlay.Score);
+        Assert.Null(kPlay.Board[0, 12]);
+    }
+
     /// The one-second hint lets a wildcard on the launch row take a neighbour's type for a moment;
     /// it must be a wildcard again when it lands.
     [Fact]

@@ -47,12 +47,15 @@ public class JobTests
         ElementCtrl[,] kBoard = kPlay.Board;
         ElementCtrl[] kLaunch = Enumerable.Range(0, 6).Select(x => kBoard[x, 0]).ToArray();
 
+        Assert.DoesNotContain("select bar: 0.00", kPlay.Do("frames 20", "show"));
         kPlay.Do("click 250 30", "frames 1");
         Assert.All(new[] { 0, 1, 3, 4, 5 }, x => Assert.Null(kBoard[x, 0]));
         kPlay.Do("frames 14");
         Assert.True(kLaunch[2].z > 0);
         Assert.Same(kLaunch[2], kBoard[2, kLaunch[2].z]);
         Assert.Equal("shoot", GameObject.Find("Audio").GetComponent<AudioSource>().clip.name);
+        kPlay.Until(() => kPlay.InState("StateSelect"));
+        Assert.Contains("Game/Anchor/ScoreLabel: " + kPlay.Score + "\n", kPlay.Do("frames 2", "show"));
     }
 
     [Fact]
