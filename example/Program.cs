@@ -31,7 +31,7 @@ static class Program
             {
                 kHost.Execute(sLine);
             }
-            catch (FormatException e)
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine(e.Message);
             }

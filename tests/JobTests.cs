@@ -29,12 +29,17 @@ public class JobTests
     public void MenuPlayLoadsTheGameAndTheFirstSixRoundsLaunchByThemselves()
     {
         Play kPlay = new Play();
-        string sShow = kPlay.Do("frames 3", "tap MainMenu/Menu/Anchor/Play", "frames 3", "show");
+        kPlay.Do("frames 3", "tap MainMenu/Menu/Anchor/Play", "frames 2");
+        Assert.Equal(1, Play.CountNamed("LevelLoadFade"));
+        Assert.Contains(GUI.Drawn, d => 480 == d.Position.width && 1 == d.Tint.r && 1 == d.Tint.b && 0 < d.Tint.a);
+        string sShow = kPlay.Do("frames 1", "show");
         Assert.Contains("level: BallBall", sShow);
         Assert.Equal(78, Engine.Objects.Count(o => null != o.GetComponent<ElementCtrl>()));
         Assert.DoesNotMatch(@"row 00:.*\.", sShow);
         Assert.DoesNotMatch(@"queued:.*\.", sShow);
 
+        kPlay.Do("frames 30");
+        Assert.Equal(0, Play.CountNamed("LevelLoadFade"));
         kPlay.ToFirstPick();
         Assert.Equal(6, (int)Play.Field(kPlay.Ball, "m_bBeginCount"));
     }
