@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public class Play
 {
-    public readonly Host Host;
+    readonly Host Host;
     readonly StringWriter m_kOut = new StringWriter();
 
     public Play(string _sScene = "Menu", bool _bAutoPlay = false)

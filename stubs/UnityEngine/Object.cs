@@ -39,11 +39,7 @@ namespace UnityEngine
         /// names the copy "Name(Clone)", places it, and wakes its scripts once the whole copy exists.
         public static Object Instantiate(Object _kOriginal, Vector3 _kPosition, Quaternion _kRotation)
         {
-            GameObject kOriginal = _kOriginal as GameObject;
-            if (null == kOriginal)
-            {
-                kOriginal = ((Component)_kOriginal).gameObject;
-            }
+            GameObject kOriginal = (GameObject)_kOriginal;
             Engine.BeginDeferWake();
             GameObject kCopy = Clone(kOriginal, null, _kPosition - kOriginal.transform.position);
             kCopy.name = kOriginal.name + "(Clone)";
