@@ -955,7 +955,7 @@ public class BallBall : MonoBehaviour
 			{
 				for (int i = 0; i < m_kAllElement.GetLength(0); i++)
 				{
-					if (m_kAllElement[i, iMoveIndexs[i]] != null && MoveBall(m_kAllElement[i, iMoveIndexs[i]], i))
+					if (m_kAllElement[i, iMoveIndexs[i]] != null && m_kAllElement[i, iMoveIndexs[i]].Move(m_kAllElement))
 					{
 						// 递归
 						iMoveIndexs[i]++;

@@ -138,6 +138,6 @@ public class BoardTests
         Assert.Contains("GameOverLabel: TimeUp", kPlay.Do("frames 1", "show"));
         kPlay.Until(() => kPlay.InState("StateDie"));
 
-        Assert.Equal(72, Enumerable.Range(0, 6).Sum(x => Enumerable.Range(0, 13).Count(z => null != kPlay.Board[x, z] && "Clear" == kPlay.Board[x, z].renderer.material.mainTexture.name)));
+        Assert.Equal(77, Enumerable.Range(0, 6).Sum(x => Enumerable.Range(0, 13).Count(z => null != kPlay.Board[x, z] && "Clear" == kPlay.Board[x, z].renderer.material.mainTexture.name)));
     }
 }

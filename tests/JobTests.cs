@@ -145,10 +145,14 @@ public class JobTests
     {
         Play kPlay = new Play("BallBall", true);
         kPlay.Until(() => kPlay.InState("StateClear"));
+        int iScore = kPlay.Score;
+        int iLevel = SingletonObject<LevelCtrl>.GetInst().GetLevel();
         Assert.Contains("GameOverLabel: TimeUp", kPlay.Do("frames 2", "show"));
         kPlay.Until(() => kPlay.InState("StateDie"));
         string sShow = kPlay.Do("frames 2", "show");
         Assert.Contains("MainGame/GameOver", sShow);
-        Assert.Contains("row 00: Clear", sShow);
+        Assert.Matches(@"row 00:(\s+Clear){6}\n", sShow);
+        iScore += 100 * (int)Play.Field(kPlay.Ball, "m_iClearCount");
+        Assert.Equal(iScore + (int)((float)iScore * iLevel / 100.0f), kPlay.Score);
     }
 }
