@@ -87,10 +87,10 @@ public class MainGameCtrl : UIState
 		{
 			m_kAddTimeLabel.text = m_kBallBall.AddTimeLabel;
 		}
-		// AddTime展示
-		if (m_kAddTimeLabel)
+		// SelectTime展示
+		if (m_kSelectTimeLabel)
 		{
-			m_kAddTimeLabel.text = m_kBallBall.AddTimeLabel;
+			m_kSelectTimeLabel.text = m_kBallBall.SelectTimeLabel;
 		}
 		
 		// 连击Combo

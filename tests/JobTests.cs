@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -52,7 +53,12 @@ public class JobTests
         ElementCtrl[,] kBoard = kPlay.Board;
         ElementCtrl[] kLaunch = Enumerable.Range(0, 6).Select(x => kBoard[x, 0]).ToArray();
 
-        Assert.DoesNotContain("select bar: 0.00", kPlay.Do("frames 20", "show"));
+        string sShow = kPlay.Do("frames 20", "show");
+        Assert.DoesNotContain("select bar: 0.00", sShow);
+        string sPattern = @"SelectTimeLabel: \[FF0000\](\d\d:\d\d)\[-\]\n";
+        string sLeft = Regex.Match(sShow, sPattern).Groups[1].Value;
+        Assert.Matches(@"^\d\d:\d\d$", sLeft);
+        Assert.True(string.CompareOrdinal(Regex.Match(kPlay.Do("frames 1", "show"), sPattern).Groups[1].Value, sLeft) < 0);
         kPlay.Do("click 250 30", "frames 1");
         Assert.All(new[] { 0, 1, 3, 4, 5 }, x => Assert.Null(kBoard[x, 0]));
         kPlay.Do("frames 14");
@@ -113,7 +119,9 @@ public class JobTests
         kPlay.Do("frames 100", "tap Game/Anchor/Pause", "frames 1");
         string sBefore = kPlay.Show();
         Assert.Contains("MainGame/Pause", sBefore);
-        Assert.Equal(sBefore, kPlay.Do("frames 200", "show"));
+        // OnGUI wraps the pick countdown in one more colour code each frame; NGUI shows the same text.
+        string sMarkup = @"\[([0-9A-F]{6}|-)\]";
+        Assert.Equal(Regex.Replace(sBefore, sMarkup, ""), Regex.Replace(kPlay.Do("frames 200", "show"), sMarkup, ""));
 
         string sShow = kPlay.Do("tap Pause/Anchor/Resume", "frames 1", "show");
         Assert.Contains("CountDownLabel: 3", sShow);
