@@ -134,6 +134,9 @@ public class BallBall : MonoBehaviour
 
 		public String GameTimeLabel = "00:00";
 		public String SelectTimeLabel = "00:00";
+		// The clocks' plain text; OnGUI colours it into the labels above.
+		private String m_sGameTime = "00:00";
+		private String m_sSelectTime = "00:00";
 		public float SelectTimePercent = 0.0f;
 		public String ScoreLabel = String.Empty;
 		public String AddTimeLabel = String.Empty;
@@ -235,6 +238,8 @@ public class BallBall : MonoBehaviour
 
 			GameTimeLabel = "00:00";
 			SelectTimeLabel = "00:00";
+			m_sGameTime = "00:00";
+			m_sSelectTime = "00:00";
 			ScoreLabel = String.Empty;
 			AddTimeLabel = String.Empty;
 			GetGoldLabel = "0";
@@ -1707,11 +1712,11 @@ public class BallBall : MonoBehaviour
 				int clock = (int)((SelectTime - m_fSelectTime) * 100);
 				int ten_clock = clock / 100;
 				int decimalism_clock = clock % 100;
-				SelectTimeLabel = String.Format("{0:D2}:{1:D2}", ten_clock, decimalism_clock);
+				m_sSelectTime = String.Format("{0:D2}:{1:D2}", ten_clock, decimalism_clock);
 				SelectTimePercent = m_fSelectTime / SelectTime;
 			} else
 			{
-				SelectTimeLabel = String.Format("{0:D2}:{1:D2}", 0, 0);
+				m_sSelectTime = String.Format("{0:D2}:{1:D2}", 0, 0);
 				SelectTimePercent = 0;
 				// When time runs out with no choice, Move starts with every row-0 piece still in
 				// place.
@@ -1731,11 +1736,11 @@ public class BallBall : MonoBehaviour
 				int clock = (int)((m_fGameTime - m_fCurGameTime) * 100.0f);
 				int ten_clock = clock / 100;
 				int decimalism_clock = clock % 100;
-				GameTimeLabel = String.Format("{0:D2}:{1:D2}", ten_clock, decimalism_clock);
+				m_sGameTime = String.Format("{0:D2}:{1:D2}", ten_clock, decimalism_clock);
 			} 
 			else 
 			{
-				GameTimeLabel = String.Format("{0:D2}:{1:D2}", 0, 0);
+				m_sGameTime = String.Format("{0:D2}:{1:D2}", 0, 0);
 				m_bGameTimeOut = true;
 				GameOverLabel = "TimeUp";
 			}
@@ -1779,13 +1784,13 @@ public class BallBall : MonoBehaviour
 			// Colour codes in brackets are markup for the UI label.
 			if ((m_fGameTime - m_fCurGameTime) <= 15.0f) 
 			{
-				SelectTimeLabel = "[FF0000]" + SelectTimeLabel + "[-]";
-				GameTimeLabel = "[FF0000]" + GameTimeLabel + "[-]";
+				SelectTimeLabel = "[FF0000]" + m_sSelectTime + "[-]";
+				GameTimeLabel = "[FF0000]" + m_sGameTime + "[-]";
 			}
 			else
 			{
-				SelectTimeLabel = "[FF0000]" + SelectTimeLabel + "[-]";
-				GameTimeLabel = "[FFFFFF]" + GameTimeLabel + "[-]";
+				SelectTimeLabel = "[FF0000]" + m_sSelectTime + "[-]";
+				GameTimeLabel = "[FFFFFF]" + m_sGameTime + "[-]";
 			}
 
 			if (m_iAddTimeEffect > 0)

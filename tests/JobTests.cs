@@ -119,9 +119,7 @@ public class JobTests
         kPlay.Do("frames 100", "tap Game/Anchor/Pause", "frames 1");
         string sBefore = kPlay.Show();
         Assert.Contains("MainGame/Pause", sBefore);
-        // OnGUI wraps the pick countdown in one more colour code each frame; NGUI shows the same text.
-        string sMarkup = @"\[([0-9A-F]{6}|-)\]";
-        Assert.Equal(Regex.Replace(sBefore, sMarkup, ""), Regex.Replace(kPlay.Do("frames 200", "show"), sMarkup, ""));
+        Assert.Equal(sBefore, kPlay.Do("frames 200", "show"));
 
         string sShow = kPlay.Do("tap Pause/Anchor/Resume", "frames 1", "show");
         Assert.Contains("CountDownLabel: 3", sShow);
