@@ -237,9 +237,10 @@ public class ElementCtrl : PoolCtrl
             if(m_fPowerupTime <= 0)
             {
                 m_fPowerupTime = 0;
-				// Once the flash ends the old type is made equal to the current one, so later
-				// flashing shows a single texture.
+				// Once the flash ends the tile shows its current type, and the old type is made
+				// equal to it, so later flashing shows a single texture.
 				m_kOldType = m_kCurType;
+				this.renderer.material.mainTexture = Textures[m_kCurType];
             }
             else
             {

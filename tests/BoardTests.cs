@@ -106,6 +106,17 @@ public class BoardTests
     }
 
     [Fact]
+    public void APowerupFlashEndsOnTheNewType()
+    {
+        Play kPlay = Ready();
+        ElementCtrl kTile = kPlay.Board[0, 0];
+        int iNew = (kTile.GetElementType() + 1) % 6;
+        kTile.SetElementType(iNew, 0.1f);
+        kPlay.Do("frames 10");
+        Assert.Same(kTile.Textures[iNew], kTile.renderer.material.mainTexture);
+    }
+
+    [Fact]
     public void AColumnFullToTheLaunchRowEndsTheGameAndTheTopTenKeepsOrder()
     {
         Play kPlay = Ready();
