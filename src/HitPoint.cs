@@ -12,7 +12,7 @@ public class HitPoint : MonoBehaviour
     void OnGUI()
     {
         PosX = this.transform.position.x;
-        PosY = this.transform.position.z;
+        PosY = this.transform.position.y;
         Debug.Log("X" + this.transform.position.x);
         Debug.Log("Y" + this.transform.position.y);
         // Integer math, multiplied first: width 200 at HP 50 gives 100.
