@@ -50,6 +50,8 @@ public class SkinnedMeshCombiner : MonoBehaviour
             //获取材质球的纹理
             if (skinnedMeshRenderer.material.mainTexture != null)
             	textures.Add(skinnedMeshRenderer.renderer.material.mainTexture as Texture2D);
+            else
+            	textures.Add(new Texture2D(1, 1));
             //拿出一个网格 加入到这这个网格融合
             CombineInstance combineInstance = new CombineInstance();
             combineInstance.mesh = skinnedMeshRenderer.sharedMesh;
@@ -91,7 +93,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
             needUse[i].y = Mathf.Lerp(texturePosition[jj].yMin, texturePosition[jj].yMax, newUV[i].y);
             // The loop moves to the next rect after the current renderer's last vertex. With
             // counts 100 and 50, vertices 0–99 use rect 0 and vertices 100–149 use rect 1. Rect jj
-            // lines up with renderer jj only while every renderer supplied a texture.
+            // is renderer jj's, since a renderer with no texture adds a blank one.
             if (i + 1 >= (iVertailIndex[jj] + ii))
             {
             	ii += iVertailIndex[jj];
