@@ -13,6 +13,8 @@ public class DialogBoxCtrl : SingletonObject<DialogBoxCtrl>
     Dictionary<string, GameObject> m_kMessageBoxButton2s = null;
     Dictionary<string, UILabel> m_kMessageBoxLabel1s = null;
     Dictionary<string, UILabel> m_kMessageBoxLabel2s = null;
+    UIEventListener.VoidDelegate m_kDlgButton1 = null;
+    UIEventListener.VoidDelegate m_kDlgButton2 = null;
 
     string DialogBoxPath = "UI Root (2D)/Camera/DialogBox";
     public DialogBoxCtrl()
@@ -86,9 +88,8 @@ public class DialogBoxCtrl : SingletonObject<DialogBoxCtrl>
     }
 
     /// <summary>
-    /// A null label keeps the current text and a null delegate adds nothing. Delegates are appended
-    /// with +=, so each call adds handlers on top of earlier ones; the base handler hides the box
-    /// on either button.
+    /// A null label keeps the current text and a null delegate adds nothing. Each call takes off the
+    /// delegates of the call before; the base handler hides the box on either button.
     /// </summary>
     public void Show2Button(string sButton1, string sButton2, UIEventListener.VoidDelegate dlgButton1, UIEventListener.VoidDelegate dlgButton2)
     {
@@ -102,6 +103,8 @@ public class DialogBoxCtrl : SingletonObject<DialogBoxCtrl>
                 m_kMessageBoxLabel1s[sType].text = sButton1;
             }
 
+            UIEventListener.Get(m_kMessageBoxButton1s[sType]).onClick -= m_kDlgButton1;
+            m_kDlgButton1 = dlgButton1;
             if (null != dlgButton1)
             {
                 UIEventListener.Get(m_kMessageBoxButton1s[sType]).onClick += dlgButton1;
@@ -112,6 +115,8 @@ public class DialogBoxCtrl : SingletonObject<DialogBoxCtrl>
                 m_kMessageBoxLabel2s[sType].text = sButton2;
             }
 
+            UIEventListener.Get(m_kMessageBoxButton2s[sType]).onClick -= m_kDlgButton2;
+            m_kDlgButton2 = dlgButton2;
             if (null != dlgButton2)
             {
                 UIEventListener.Get(m_kMessageBoxButton2s[sType]).onClick += dlgButton2;

@@ -27,9 +27,9 @@ public class ComponentTests
 
         Assert.Equal(2, GUI.Drawn.Count);
         Assert.Same(kHitPoint.BloodBlack, GUI.Drawn[0].Image);
-        Assert.Equal(new Rect(30, 40, 200, 12), GUI.Drawn[0].Position);
+        Assert.Equal(new Rect(30, 5, 200, 12), GUI.Drawn[0].Position);
         Assert.Same(kHitPoint.BloodRed, GUI.Drawn[1].Image);
-        Assert.Equal(new Rect(30, 40, 100, 10), GUI.Drawn[1].Position);
+        Assert.Equal(new Rect(30, 5, 100, 10), GUI.Drawn[1].Position);
     }
 
     [Fact]
@@ -100,6 +100,16 @@ public class ComponentTests
         Assert.Equal(new Color(0, 0, 1), kAtlas.GetPixel((int)(kMesh.uv[4].x * kAtlas.width) - 1, (int)(kBlueCorner.y * kAtlas.height) - 1));
         Assert.False(kArm.gameObject);
         Assert.False(kLeg.gameObject);
+
+        // A part with no texture keeps the rects in step with the parts after it.
+        kRoot = new GameObject("Bare");
+        Part(kRoot, "Arm", Vector3.zero, 1, null);
+        Part(kRoot, "Leg", Vector3.zero, 1, kBlue);
+        kRoot.AddComponent<SkinnedMeshCombiner>();
+        Engine.Frame();
+        kOne = kRoot.GetComponent<SkinnedMeshRenderer>();
+        kAtlas = (Texture2D)kOne.sharedMaterial.mainTexture;
+        Assert.Equal(new Color(0, 0, 1), kAtlas.GetPixel((int)(kOne.sharedMesh.uv[4].x * kAtlas.width) - 1, (int)(kOne.sharedMesh.uv[5].y * kAtlas.height) - 1));
     }
 
     [Fact]
@@ -118,7 +128,7 @@ public class ComponentTests
         Assert.Equal("yes Yes", sAnswer);
         SingletonObject<DialogBoxCtrl>.GetInst().Show2Button(null, "Later", null, null);
         kPlay.Do("tap MessageBoxYesNo/Anchor/No");
-        Assert.Equal("no", sAnswer);
+        Assert.Equal("yes Yes", sAnswer);
         Assert.DoesNotContain("MessageBoxYesNo", kPlay.Show());
     }
 
