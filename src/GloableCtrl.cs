@@ -17,14 +17,14 @@ public class GloableCtrl : MonoBehaviour
 		}
 		
 		// The static flag survives scene loads, so only the first GloableCtrl to start
-		// instantiates the prefab.
+		// instantiates the prefab and keeps it across loads.
 		if (!IsHaveGloableObject)
 		{
 			go = Resources.Load("Prefabs/GloableRoot") as GameObject;
 			m_kClone = Instantiate(go, transform.position, transform.rotation) as GameObject; 
 			IsHaveGloableObject = true;
+			DontDestroyOnLoad(m_kClone);
 		}
-		DontDestroyOnLoad(m_kClone);
 	}
 	//--------------------------------------------------------------------------
 	private void Update()
