@@ -848,9 +848,7 @@ public class BallBall : MonoBehaviour
 				foreach (IntVector3[,] _vCountPowerupGroup in m_lvCountPowerupGroups)
 				{
 					groupCount++;
-					// Only the count from the last group is kept for scoring, because each result
-					// overwrites the previous one.
-					powerupCount = PowerupExcute(_vCountPowerupGroup);
+					powerupCount += PowerupExcute(_vCountPowerupGroup);
 				}				
 				
 				// 计数
