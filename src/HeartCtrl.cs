@@ -94,7 +94,7 @@ public class HeartCtrl : SingletonObject<HeartCtrl>
             TimeLabelText = string.Format("{0:D2}:{1:D2}", min, sec);
         }
 
-        HeartLabelText = m_iHeartCount.ToString("0.00");
+        HeartLabelText = m_iHeartCount.ToString();
     }
 
     public bool UseHeart()
