@@ -269,6 +269,12 @@ public class ElementCtrl : PoolCtrl
         if(m_fScaleTime <= 0)
         {
             m_fScaleTime = 0;
+            // A flash that ends on the small size goes back to the base size.
+            if(m_bScaleFlash)
+            {
+                m_bScaleFlash = false;
+                this.transform.localScale = new Vector3(10, 1, 6);
+            }
         }
         else
         {

@@ -106,14 +106,16 @@ public class BoardTests
     }
 
     [Fact]
-    public void APowerupFlashEndsOnTheNewType()
+    public void APowerupFlashEndsOnTheNewTypeAndAScaleFlashOnTheBaseSize()
     {
         Play kPlay = Ready();
         ElementCtrl kTile = kPlay.Board[0, 0];
         int iNew = (kTile.GetElementType() + 1) % 6;
         kTile.SetElementType(iNew, 0.1f);
-        kPlay.Do("frames 10");
+        kTile.ScaleFlash(0.5f);
+        kPlay.Do("frames 30");
         Assert.Same(kTile.Textures[iNew], kTile.renderer.material.mainTexture);
+        Assert.Equal(new Vector3(10, 1, 6), kTile.transform.localScale);
     }
 
     [Fact]
